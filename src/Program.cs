@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace StartStopWindowsUpdater
+{
+    internal class Program
+    {
+        private const bool Debug = false;
+        private static void WriteDebug(string ex)
+        {
+        }
+
+        private static void Main(string[] args)
+        {
+            // Short pause before touching files, so the calling application has a moment to exit
+            // and release its files before they are replaced.
+            Thread.Sleep(200);
+
+            var batch = Environment.CurrentDirectory + "\\";
+            WriteDebug(batch);
+            var batchUpdates = batch + "Updates\\";
+            WriteDebug(batchUpdates);
+
+            var files = Directory.GetFiles(batchUpdates);
+
+            foreach (var file in files)
+            {
+                var fi = file.Split('\\');
+                var fil = fi[fi.Length - 1];
+
+
+                try
+                {
+                    // The old copy is deleted first because File.Move throws when the target
+                    // exists; if any step throws, the rest of this file is skipped and the loop
+                    // continues.
+                    File.Delete(batch + fil);
+                    File.Move(batchUpdates + fil, batch + fil);
+                    File.Delete(batchUpdates + fil);
+                }
+                catch (Exception ex)
+                {
+                    WriteDebug(ex.Message);
+                }
+            }
+            // Only the first argument is started, as a path or command for Process.Start.
+            if (args.Length > 0)
+                try
+                {
+                    Process.Start(args[0]);
+                }
+                catch (Exception ex)
+                {
+                    WriteDebug(ex.Message);
+                }
+        }
+    }
+}
