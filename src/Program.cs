@@ -10,6 +10,7 @@ namespace StartStopWindowsUpdater
         private const bool Debug = false;
         private static void WriteDebug(string ex)
         {
+            if (Debug) Console.WriteLine(ex);
         }
 
         private static void Main(string[] args)
