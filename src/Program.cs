@@ -34,11 +34,12 @@ namespace StartStopWindowsUpdater
 
                 try
                 {
-                    // The old copy is deleted first because File.Move throws when the target
+                    // File.Replace swaps an update in for its old copy, which stays when that fails.
+                    // New files go through File.Move, as it throws when the target
                     // exists; if any step throws, the rest of this file is skipped and the loop
                     // continues.
-                    File.Delete(batch + fil);
-                    File.Move(batchUpdates + fil, batch + fil);
+                    if (File.Exists(batch + fil)) File.Replace(batchUpdates + fil, batch + fil, null);
+                    else File.Move(batchUpdates + fil, batch + fil);
                     File.Delete(batchUpdates + fil);
                 }
                 catch (Exception ex)

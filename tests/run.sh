@@ -19,5 +19,12 @@ echo new > Updates/a.txt; echo b > Updates/b.txt
 mono "$exe" "$app/missing"; rc=$?
 check errors '[ $rc = 0 ] && [ -d a.txt ] && [ -e Updates/a.txt ] && [ "$(cat b.txt)" = b ]'
 
+# an update that cannot be read or moved out of Updates leaves the old copy in place
+app=$(mktemp -d) && cd "$app" && mkdir Updates && cp "$exe" .
+echo old > a.txt; echo new > Updates/a.txt; chmod 000 Updates/a.txt; chmod 555 Updates
+as=; [ "$(id -u)" = 0 ] && chown 65534 . && as="setpriv --reuid=65534 --regid=65534 --clear-groups"
+$as mono StartStopWindowsUpdater.exe
+check locked '[ "$(cat a.txt)" = old ]'
+
 echo "$pass passed, $fail failed"
 [ $fail = 0 ]
