@@ -19,12 +19,12 @@ namespace StartStopWindowsUpdater
             // and release its files before they are replaced.
             Thread.Sleep(200);
 
-            var batch = Environment.CurrentDirectory + "\\";
-            WriteDebug(batch);
-            var batchUpdates = batch + "Updates\\";
-            WriteDebug(batchUpdates);
+            var appFolder = Environment.CurrentDirectory + "\\";
+            WriteDebug(appFolder);
+            var updatesFolder = appFolder + "Updates\\";
+            WriteDebug(updatesFolder);
 
-            var files = Directory.GetFiles(batchUpdates);
+            var files = Directory.GetFiles(updatesFolder);
 
             foreach (var file in files)
             {
@@ -38,9 +38,9 @@ namespace StartStopWindowsUpdater
                     // New files go through File.Move, as it throws when the target
                     // exists; if any step throws, the rest of this file is skipped and the loop
                     // continues.
-                    if (File.Exists(batch + fil)) File.Replace(batchUpdates + fil, batch + fil, null);
-                    else File.Move(batchUpdates + fil, batch + fil);
-                    File.Delete(batchUpdates + fil);
+                    if (File.Exists(appFolder + fil)) File.Replace(updatesFolder + fil, appFolder + fil, null);
+                    else File.Move(updatesFolder + fil, appFolder + fil);
+                    File.Delete(updatesFolder + fil);
                 }
                 catch (Exception ex)
                 {
