@@ -8,9 +8,9 @@ namespace StartStopWindowsUpdater
     internal class Program
     {
         private const bool Debug = false;
-        private static void WriteDebug(string ex)
+        private static void WriteDebug(string message)
         {
-            if (Debug) Console.WriteLine(ex);
+            if (Debug) Console.WriteLine(message);
         }
 
         private static void Main(string[] args)
@@ -28,8 +28,8 @@ namespace StartStopWindowsUpdater
 
             foreach (var file in files)
             {
-                var fi = file.Split('\\');
-                var fil = fi[fi.Length - 1];
+                var parts = file.Split('\\');
+                var fileName = parts[parts.Length - 1];
 
 
                 try
@@ -38,9 +38,9 @@ namespace StartStopWindowsUpdater
                     // New files go through File.Move, as it throws when the target
                     // exists; if any step throws, the rest of this file is skipped and the loop
                     // continues.
-                    if (File.Exists(appFolder + fil)) File.Replace(updatesFolder + fil, appFolder + fil, null);
-                    else File.Move(updatesFolder + fil, appFolder + fil);
-                    File.Delete(updatesFolder + fil);
+                    if (File.Exists(appFolder + fileName)) File.Replace(updatesFolder + fileName, appFolder + fileName, null);
+                    else File.Move(updatesFolder + fileName, appFolder + fileName);
+                    File.Delete(updatesFolder + fileName);
                 }
                 catch (Exception ex)
                 {
