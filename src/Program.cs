@@ -24,13 +24,10 @@ namespace StartStopWindowsUpdater
             var updatesFolder = appFolder + "Updates\\";
             WriteDebug(updatesFolder);
 
-            var files = Directory.GetFiles(updatesFolder);
-
-            foreach (var file in files)
+            foreach (var file in Directory.GetFiles(updatesFolder))
             {
                 var parts = file.Split('\\');
                 var fileName = parts[parts.Length - 1];
-
 
                 try
                 {
